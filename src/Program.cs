@@ -82,6 +82,13 @@ namespace PredictionApp
                 return System.Configuration.ConfigurationManager.AppSettings["StandingDataLocation"];
             }
         }
+        static string SoccersapiUrl
+        {
+            get
+            {
+                return System.Configuration.ConfigurationManager.AppSettings["SoccersapiUrl"];
+            }
+        }
         static void Main(string[] args)
         {
             GenerateAllDays();
@@ -126,7 +133,7 @@ namespace PredictionApp
                     }
                     else
                     {
-                        data = GetData("https://api.soccersapi.com/v2.2/fixtures/?user=" + Username + "&token=" + Token + "&t=schedule&d=" + date);
+                        data = GetData(SoccersapiUrl + "fixtures/?user=" + Username + "&token=" + Token + "&t=schedule&d=" + date);
                     }
                     if (!string.IsNullOrEmpty(data))
                     {
@@ -427,7 +434,7 @@ namespace PredictionApp
                 }
                 else
                 {
-                    data = GetData("https://api.soccersapi.com/v2.2/fixtures/?user=" + Username + "&token=" + Token + "&t=schedule&d=" + date);
+                    data = GetData(SoccersapiUrl + "fixtures/?user=" + Username + "&token=" + Token + "&t=schedule&d=" + date);
                 }
                 if (!string.IsNullOrEmpty(data))
                 {
@@ -492,7 +499,7 @@ namespace PredictionApp
                                 }
                                 else
                                 {
-                                    data = GetData("https://api.soccersapi.com/v2.2/leagues/?user=" + Username + "&token=" + Token + "&t=standings&season_id=" + leagueSeasonId);
+                                    data = GetData(SoccersapiUrl + "leagues/?user=" + Username + "&token=" + Token + "&t=standings&season_id=" + leagueSeasonId);
                                     File.WriteAllText(dumpStandingPath, data);
                                 }
 
@@ -584,7 +591,7 @@ namespace PredictionApp
                                     }
                                     else
                                     {
-                                        data = GetData("https://api.soccersapi.com/v2.2/h2h/?user=" + Username + "&token=" + Token + "&t=teams&team1=" + homeTeam.Id + "&team2=" + awayTeam.Id);
+                                        data = GetData(SoccersapiUrl + "h2h/?user=" + Username + "&token=" + Token + "&t=teams&team1=" + homeTeam.Id + "&team2=" + awayTeam.Id);
                                     }
                                     if (!string.IsNullOrEmpty(data))
                                     {
