@@ -91,6 +91,11 @@ namespace PredictionApp
         }
         static void Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "perday")
+            {
+                GeneratePerDay();
+                return;
+            }
             GenerateAllDays();
             UpdateResult();
         }
@@ -199,7 +204,8 @@ namespace PredictionApp
                 PredictionPerDay = new Dictionary<string, List<Dictionary<string, SoccerLeagueMatchPrediction>>>();
                 int getDaysToPredict = 0;
                 Console.WriteLine("Enter number of days: ");
-                int.TryParse(Console.ReadLine(), out getDaysToPredict);
+                date = Console.ReadLine();
+                int.TryParse(date, out getDaysToPredict);
                 if (getDaysToPredict > 0)
                 {
                     string dateCmd = "";
