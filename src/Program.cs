@@ -105,13 +105,14 @@ namespace PredictionApp
             {
                 var httpClient = new HttpClient();
                 HttpResponseMessage httpResponseMessage = httpClient.GetAsync(url).Result;
+                httpResponseMessage.EnsureSuccessStatusCode();
                 string data = httpResponseMessage.Content.ReadAsStringAsync().Result;
                 return data;
             }
             catch (Exception)
             {
-                // Any failure returns an empty string, and callers treat empty as no data and skip
-                // the step.
+                // Any failure, an error status among them, returns an empty string, and callers
+                // treat empty as no data and skip the step.
                 return string.Empty;
             }
 
@@ -143,8 +144,11 @@ namespace PredictionApp
                     if (!string.IsNullOrEmpty(data))
                     {
                         // The payload is written back even when it was read from the cache, so a
-                        // downloaded schedule is kept for later runs.
-                        File.WriteAllText(dumpResultPath, data);
+                        // downloaded schedule is kept for later runs, but only once its day is over:
+                        // a schedule of today or later is fetched again for the final scores.
+                        DateTime day;
+                        if (DateTime.TryParse(date, out day) && day < DateTime.Today)
+                            File.WriteAllText(dumpResultPath, data);
                         // Only the first prediction with a matching id gets the score, because the
                         // inner loop breaks on the first hit.
                         var predictions = JArray.Parse(File.ReadAllText(file));                      
@@ -204,7 +208,7 @@ namespace PredictionApp
                 PredictionPerDay = new Dictionary<string, List<Dictionary<string, SoccerLeagueMatchPrediction>>>();
                 int getDaysToPredict = 0;
                 Console.WriteLine("Enter number of days: ");
-                date = Console.ReadLine();
+                date = Console.ReadLine() ?? ExitCmd;
                 int.TryParse(date, out getDaysToPredict);
                 if (getDaysToPredict > 0)
                 {
@@ -223,7 +227,7 @@ namespace PredictionApp
                         Console.WriteLine("Enter Fixture Date : ");
 
                         int dateSelectOption = 0;
-                        dateCmd = Console.ReadLine();
+                        dateCmd = Console.ReadLine() ?? ExitCmd;
                         if (dateCmd == ExitCmd)
                         {
                             break;
@@ -506,7 +510,8 @@ namespace PredictionApp
                                 else
                                 {
                                     data = GetData(SoccersapiUrl + "leagues/?user=" + Username + "&token=" + Token + "&t=standings&season_id=" + leagueSeasonId);
-                                    File.WriteAllText(dumpStandingPath, data);
+                                    if (!string.IsNullOrEmpty(data))
+                                        File.WriteAllText(dumpStandingPath, data);
                                 }
 
                                 if (!string.IsNullOrEmpty(data))
@@ -766,12 +771,12 @@ namespace PredictionApp
 
                     if (list.Count > 0)
                     {
-                        // Coupon files are written to the working directory, named after the
-                        // source path key.
-                        File.WriteAllText("coupon_" + singlePreditionInADay.Key, list.ToString());
-                        if (File.Exists("coupon_" + singlePreditionInADay.Key))
+                        // Coupon files are written to the working directory, named after the file
+                        // name of the source path key.
+                        File.WriteAllText("coupon_" + Path.GetFileName(singlePreditionInADay.Key), list.ToString());
+                        if (File.Exists("coupon_" + Path.GetFileName(singlePreditionInADay.Key)))
                         {
-                            Console.WriteLine("coupon_" + singlePreditionInADay.Key);
+                            Console.WriteLine("coupon_" + Path.GetFileName(singlePreditionInADay.Key));
                         }
                     }
                 }
@@ -799,10 +804,10 @@ namespace PredictionApp
                         // Each day's picks are ordered by Percentage, highest first.
                         list = new JArray(list.OrderByDescending(obj => (double)obj["Percentage"]));
                         allMatchPredcitionPerDay.Add(list);
-                        File.WriteAllText("coupon_" + singlePreditionInADay.Key, list.ToString());
-                        if (File.Exists("coupon_" + singlePreditionInADay.Key))
+                        File.WriteAllText("coupon_" + Path.GetFileName(singlePreditionInADay.Key), list.ToString());
+                        if (File.Exists("coupon_" + Path.GetFileName(singlePreditionInADay.Key)))
                         {
-                            Console.WriteLine("coupon_" + singlePreditionInADay.Key);
+                            Console.WriteLine("coupon_" + Path.GetFileName(singlePreditionInADay.Key));
                         }
                     }
                 }

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Xunit;
 using static PredictionApp.Tests.ProgramRun;
 
@@ -43,6 +44,32 @@ namespace PredictionApp.Tests
         }
 
         /// <summary>
+        /// Job 1 and job 2 against the service: an error answer is not kept as the schedule, and
+        /// today's schedule, fetched before the matches end, is fetched again for the final scores.
+        /// </summary>
+        [Fact]
+        public void DailyRunFetchesAgainAfterAnErrorAndBeforeTheDayIsOver()
+        {
+            string folder = NewFolder();
+            WriteTodaysFeed(folder);
+            File.Delete(Path.Combine(folder, Today + "_data.json"));
+            using (Service service = new Service())
+            {
+                service.Status = HttpStatusCode.TooManyRequests;
+                service.Body = "{\"message\":\"Too many requests\"}";
+                Run(folder);
+                service.Status = HttpStatusCode.OK;
+                service.Body = Schedule(Fixture("Notstarted", 100, "20:00:00", 1, 6)).ToString();
+                Run(folder);
+                service.Body = Schedule(Fixture("Finished", 100, "20:00:00", 1, 6, 2, 0)).ToString();
+                Run(folder);
+            }
+
+            JToken prediction = Read(folder, Today + ".prediction").Single();
+            Assert.Equal(2, (int)prediction["Score"]["home_score"]);
+        }
+
+        /// <summary>
         /// Job 3: typed 1 day, date 0, exit, exit, with the weights 43/25/22/5/5. T1 wins at 204.27%
         /// at home and T2 draws at 164.14% away: both picked; T3 draws at 123.1% away, which
         /// would pass at home (110) but not away (150).
@@ -59,6 +86,8 @@ namespace PredictionApp.Tests
             Assert.Equal(new[] { "16", "52" }, coupon.Select(p => (string)p["UniqueId"]));
             Assert.Equal(new[] { 204.27, 164.14 }, coupon.Select(p => (double)p["Percentage"]));
             Assert.Equal(new[] { "52", "16" }, Read(folder, "s_0_coupon.json").Select(p => (string)p["UniqueId"]));
+            // Input that ends without exit ends the program too.
+            Run(folder, "perday", "1\n0\n");
         }
     }
 }

@@ -2,6 +2,9 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace PredictionApp.Tests
@@ -126,6 +129,41 @@ namespace PredictionApp.Tests
             // An empty cache file is read as no head-to-head data, so no call is made for these.
             Write(folder, Today + "5_2_h2h_data.json", "");
             Write(folder, Today + "4_3_h2h_data.json", "");
+        }
+
+        /// <summary>
+        /// Listens at the SoccersapiUrl of App.config (127.0.0.1:5080) and answers every call with
+        /// the status and body that the test sets last, until it is disposed.
+        /// </summary>
+        public sealed class Service : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            public HttpStatusCode Status = HttpStatusCode.OK;
+            public string Body = "";
+
+            public Service()
+            {
+                this.listener.Prefixes.Add("http://127.0.0.1:5080/");
+                this.listener.Start();
+                Task.Run(this.Answer);
+            }
+
+            async Task Answer()
+            {
+                while (this.listener.IsListening)
+                {
+                    HttpListenerContext context = await this.listener.GetContextAsync();
+                    byte[] body = Encoding.UTF8.GetBytes(this.Body);
+                    context.Response.StatusCode = (int)this.Status;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            }
+
+            public void Dispose()
+            {
+                this.listener.Close();
+            }
         }
     }
 }
