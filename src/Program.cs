@@ -127,8 +127,8 @@ namespace PredictionApp
                 foreach (string file in files)
                 {         
                     string data = "";
-                    string fileDate = Path.GetFileName(file);
-                    string date = fileDate.Replace(".prediction", "").Replace("_", "-");
+                    string fileName = Path.GetFileName(file);
+                    string date = fileName.Replace(".prediction", "").Replace("_", "-");
                     // The date comes from the prediction file name, which is built by
                     // DumpLocation. A file "yyyy_MM_dd.prediction" gives "yyyy-MM-dd" for the API
                     // query and "yyyy_MM_dd_result.json" for the result cache.
@@ -311,9 +311,9 @@ namespace PredictionApp
                 if (AllPrediction.Count > 0)
                 {
                     JArray list = new JArray();
-                    foreach (var list2 in AllPrediction)
+                    foreach (var prediction in AllPrediction)
                     {
-                        list.Add(FormatPrediction(list2));
+                        list.Add(FormatPrediction(prediction));
                     }
 
                     if (list.Count > 0)
@@ -535,30 +535,30 @@ namespace PredictionApp
 
                                 foreach (var standingMatch in jsonDataStanding["data"]["standings"].ToArray())
                                 {
-                                    var nodeType = standingMatch;
+                                    var standingRow = standingMatch;
                                     // A standings entry may itself be an array. In that case its
                                     // first element is used as the team row.
-                                    JArray tableArray = nodeType as JArray;
+                                    JArray tableArray = standingRow as JArray;
                                     if (tableArray != null && tableArray.Count > 0)
-                                        nodeType = tableArray[0];
+                                        standingRow = tableArray[0];
 
-                                    if (nodeType["team_id"].ToString() == homeTeam.Id)
+                                    if (standingRow["team_id"].ToString() == homeTeam.Id)
                                     {
-                                        homeTeam.LeaguePoints = (decimal)(int)nodeType["overall"]["points"];
-                                        homeTeam.LeaguePosition = (int)nodeType["overall"]["position"];
-                                        string homeRecentForm = nodeType["recent_form"].ToString();
+                                        homeTeam.LeaguePoints = (decimal)(int)standingRow["overall"]["points"];
+                                        homeTeam.LeaguePosition = (int)standingRow["overall"]["position"];
+                                        string homeRecentForm = standingRow["recent_form"].ToString();
                                         // The form letters are scored as w=2, d=3 and l=5, not
                                         // case-sensitive, and added to LastMatchPoints. For
                                         // example "WWDL" with NumberOfLastMatch 4 gives
                                         // 2+2+3+5=12.
                                         for (int ir = 0; ir < homeRecentForm.ToArray().Count(); ir++)
                                         {
-                                            string recnetForM = homeRecentForm[ir].ToString();
-                                            if (recnetForM.ToString().ToLower() == "w")
+                                            string formLetter = homeRecentForm[ir].ToString();
+                                            if (formLetter.ToString().ToLower() == "w")
                                                 homeTeam.LastMatchPoints += 2;
-                                            else if (recnetForM.ToString().ToLower() == "d")
+                                            else if (formLetter.ToString().ToLower() == "d")
                                                 homeTeam.LastMatchPoints += 3;
-                                            else if (recnetForM.ToString().ToLower() == "l")
+                                            else if (formLetter.ToString().ToLower() == "l")
                                                 homeTeam.LastMatchPoints += 5;
                                             // The loop stops after NumberOfLastMatch characters.
                                             // Characters that are not w, d or l still count
@@ -570,19 +570,19 @@ namespace PredictionApp
 
 
                                     }
-                                    else if (nodeType["team_id"].ToString() == awayTeam.Id)
+                                    else if (standingRow["team_id"].ToString() == awayTeam.Id)
                                     {
-                                        awayTeam.LeaguePoints = (decimal)(int)nodeType["overall"]["points"];
-                                        awayTeam.LeaguePosition = (int)nodeType["overall"]["position"];
-                                        string awayRecentForm = nodeType["recent_form"].ToString();
+                                        awayTeam.LeaguePoints = (decimal)(int)standingRow["overall"]["points"];
+                                        awayTeam.LeaguePosition = (int)standingRow["overall"]["position"];
+                                        string awayRecentForm = standingRow["recent_form"].ToString();
                                         for (int ir = 0; ir < awayRecentForm.ToArray().Count(); ir++)
                                         {
-                                            string recnetForM = awayRecentForm[ir].ToString();
-                                            if (recnetForM.ToString().ToLower() == "w")
+                                            string formLetter = awayRecentForm[ir].ToString();
+                                            if (formLetter.ToString().ToLower() == "w")
                                                 awayTeam.LastMatchPoints += 2;
-                                            else if (recnetForM.ToString().ToLower() == "d")
+                                            else if (formLetter.ToString().ToLower() == "d")
                                                 awayTeam.LastMatchPoints += 3;
-                                            else if (recnetForM.ToString().ToLower() == "l")
+                                            else if (formLetter.ToString().ToLower() == "l")
                                                 awayTeam.LastMatchPoints += 5;
                                             if (ir == (predictionConfiguration.NumberOfLastMatch - 1)) break;
                                         }
@@ -830,14 +830,14 @@ namespace PredictionApp
                                 int numberOfMatches = 0;
                                 if (index < array.Count)
                                 {
-                                    for (int file = index; file < array.Count; file++)
+                                    for (int position = index; position < array.Count; position++)
                                     {
-                                        string id = array[file]["UniqueId"].ToString();
+                                        string id = array[position]["UniqueId"].ToString();
                                         // Ids already used in an earlier coupon are skipped, so a
                                         // match appears in at most one numbered coupon.
                                         if (!dataIds.Any(x => x == id))
                                         {
-                                            list.Add(array[file]);
+                                            list.Add(array[position]);
                                             dataIds.Add(id);
                                         }
 
@@ -874,9 +874,9 @@ namespace PredictionApp
                     int element = 0;
                     if (index < array.Count)
                     {
-                        for (int file = index; file < array.Count; file++)
+                        for (int position = index; position < array.Count; position++)
                         {
-                            list.Add(array[file]);
+                            list.Add(array[position]);
                             // As above, up to numberOfElement+1 elements are taken from each day,
                             // starting at index.
                             if (element == numberOfElement) break;

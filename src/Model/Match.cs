@@ -19,20 +19,20 @@ namespace PredictionApp.Model
         /// </summary>
         public Dictionary<string, SoccerLeagueMatchPrediction> RunPrediction(PredictionConfiguration predictionConfiguration)
         {
-            Dictionary<string, SoccerLeagueMatchPrediction> tophistory = new Dictionary<string, SoccerLeagueMatchPrediction>();
+            Dictionary<string, SoccerLeagueMatchPrediction> predictions = new Dictionary<string, SoccerLeagueMatchPrediction>();
 
-            SoccerLeagueMatchPrediction topwinsHomeTeam = new SoccerLeagueMatchPrediction(this.HomeTeam, predictionConfiguration);
-            SoccerLeagueMatchPrediction topwinsAwayTeam = new SoccerLeagueMatchPrediction(this.AwayTeam, predictionConfiguration);
+            SoccerLeagueMatchPrediction homeTeamPrediction = new SoccerLeagueMatchPrediction(this.HomeTeam, predictionConfiguration);
+            SoccerLeagueMatchPrediction awayTeamPrediction = new SoccerLeagueMatchPrediction(this.AwayTeam, predictionConfiguration);
 
             // A negative difference yields a PredictionDifference with all percentages zero, so
             // the weaker side's label is empty.
-            topwinsHomeTeam.PredictionDifference = predictionConfiguration.GetDifference((double)(topwinsHomeTeam.TotalPerecentage - topwinsAwayTeam.TotalPerecentage));
-            topwinsAwayTeam.PredictionDifference = predictionConfiguration.GetDifference((double)(topwinsAwayTeam.TotalPerecentage - topwinsHomeTeam.TotalPerecentage));
+            homeTeamPrediction.PredictionDifference = predictionConfiguration.GetDifference((double)(homeTeamPrediction.TotalPerecentage - awayTeamPrediction.TotalPerecentage));
+            awayTeamPrediction.PredictionDifference = predictionConfiguration.GetDifference((double)(awayTeamPrediction.TotalPerecentage - homeTeamPrediction.TotalPerecentage));
 
-            tophistory.Add("HomeTeam", topwinsHomeTeam);
-            tophistory.Add("AwayTeam", topwinsAwayTeam);
+            predictions.Add("HomeTeam", homeTeamPrediction);
+            predictions.Add("AwayTeam", awayTeamPrediction);
 
-            return tophistory;
+            return predictions;
         }
 
         public Match(Team homeTeam, Team awayTeam)
