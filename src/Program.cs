@@ -280,13 +280,10 @@ namespace PredictionApp
 
             string date = "";
 
-            string getDaysToPredict = "1";
-
-
             PredictionPerDay = new Dictionary<string, List<Dictionary<string, SoccerLeagueMatchPrediction>>>();
 
             // Only one day is generated, starting from today.
-            DateTime[] dateRages = GetNextFixtureDates(int.Parse(getDaysToPredict));
+            DateTime[] dateRages = GetNextFixtureDates(1);
 
             for (int d = 0; d < dateRages.Length; d++)
             {
@@ -475,8 +472,8 @@ namespace PredictionApp
                             // Both teams get the same kickoff time, shifted two hours from the
                             // parsed value, and that time is later used for sorting and the "Date"
                             // field.
-                            awayTeam.MatchTime = matchTime.AddHours((2));
-                            homeTeam.MatchTime = matchTime.AddHours((2));
+                            awayTeam.MatchTime = matchTime.AddHours(2);
+                            homeTeam.MatchTime = matchTime.AddHours(2);
                             awayTeam.CountryName = match["league"]["country_name"].ToString();
                             awayTeam.CountryFlag = match["league"]["country_flag"].ToString();
 
@@ -544,21 +541,21 @@ namespace PredictionApp
 
                                     if (standingRow["team_id"].ToString() == homeTeam.Id)
                                     {
-                                        homeTeam.LeaguePoints = (decimal)(int)standingRow["overall"]["points"];
+                                        homeTeam.LeaguePoints = (int)standingRow["overall"]["points"];
                                         homeTeam.LeaguePosition = (int)standingRow["overall"]["position"];
                                         string homeRecentForm = standingRow["recent_form"].ToString();
                                         // The form letters are scored as w=2, d=3 and l=5, not
                                         // case-sensitive, and added to LastMatchPoints. For
                                         // example "WWDL" with NumberOfLastMatch 4 gives
                                         // 2+2+3+5=12.
-                                        for (int ir = 0; ir < homeRecentForm.ToArray().Count(); ir++)
+                                        for (int ir = 0; ir < homeRecentForm.Length; ir++)
                                         {
                                             string formLetter = homeRecentForm[ir].ToString();
-                                            if (formLetter.ToString().ToLower() == "w")
+                                            if (formLetter.ToLower() == "w")
                                                 homeTeam.LastMatchPoints += 2;
-                                            else if (formLetter.ToString().ToLower() == "d")
+                                            else if (formLetter.ToLower() == "d")
                                                 homeTeam.LastMatchPoints += 3;
-                                            else if (formLetter.ToString().ToLower() == "l")
+                                            else if (formLetter.ToLower() == "l")
                                                 homeTeam.LastMatchPoints += 5;
                                             // The loop stops after NumberOfLastMatch characters.
                                             // Characters that are not w, d or l still count
@@ -572,17 +569,17 @@ namespace PredictionApp
                                     }
                                     else if (standingRow["team_id"].ToString() == awayTeam.Id)
                                     {
-                                        awayTeam.LeaguePoints = (decimal)(int)standingRow["overall"]["points"];
+                                        awayTeam.LeaguePoints = (int)standingRow["overall"]["points"];
                                         awayTeam.LeaguePosition = (int)standingRow["overall"]["position"];
                                         string awayRecentForm = standingRow["recent_form"].ToString();
-                                        for (int ir = 0; ir < awayRecentForm.ToArray().Count(); ir++)
+                                        for (int ir = 0; ir < awayRecentForm.Length; ir++)
                                         {
                                             string formLetter = awayRecentForm[ir].ToString();
-                                            if (formLetter.ToString().ToLower() == "w")
+                                            if (formLetter.ToLower() == "w")
                                                 awayTeam.LastMatchPoints += 2;
-                                            else if (formLetter.ToString().ToLower() == "d")
+                                            else if (formLetter.ToLower() == "d")
                                                 awayTeam.LastMatchPoints += 3;
-                                            else if (formLetter.ToString().ToLower() == "l")
+                                            else if (formLetter.ToLower() == "l")
                                                 awayTeam.LastMatchPoints += 5;
                                             if (ir == (predictionConfiguration.NumberOfLastMatch - 1)) break;
                                         }

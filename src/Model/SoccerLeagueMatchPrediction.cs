@@ -37,14 +37,14 @@ namespace PredictionApp.Model
         /// </summary>
         public decimal GetLastGamesPerecentage()
         {
-            decimal lastGamesPerecentage = (decimal)this.Team.LastMatchPoints / this.PredictionConfiguration.LastMatchMaxPoints * this.PredictionConfiguration.LastMatchPercentage;
+            decimal lastGamesPerecentage = this.Team.LastMatchPoints / this.PredictionConfiguration.LastMatchMaxPoints * this.PredictionConfiguration.LastMatchPercentage;
 
             return lastGamesPerecentage;
         }
 
         public decimal GetLastHeadtoheadPerecentage()
         {
-            decimal LastHeadtoheadPerecentage = (decimal)this.Team.HeadtoheadPoints / this.PredictionConfiguration.HeadtoheadMaxPoints * this.PredictionConfiguration.HeadtoheadPercentage;
+            decimal LastHeadtoheadPerecentage = this.Team.HeadtoheadPoints / this.PredictionConfiguration.HeadtoheadMaxPoints * this.PredictionConfiguration.HeadtoheadPercentage;
 
             return LastHeadtoheadPerecentage;
         }

@@ -25,15 +25,15 @@ namespace PredictionApp.Model
         /// <summary>
         /// Position 1 is top of the table, which gives the largest position score.
         /// </summary>
-        public int LeaguePosition = new int();
-        public decimal LeaguePoints = new Decimal();
-        public int LastMatchPoints = new Int32();
-        public int HeadtoheadPoints = new Int32();
+        public int LeaguePosition;
+        public decimal LeaguePoints;
+        public int LastMatchPoints;
+        public int HeadtoheadPoints;
         /// <summary>
         /// Must be at least 2, otherwise the league points maximum is zero and the league points
         /// score divides by zero.
         /// </summary>
-        public int NumberOfTeamsInTheLeague = new Int32();
+        public int NumberOfTeamsInTheLeague;
 
 
         public JObject ToJson()
